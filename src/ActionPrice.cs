@@ -1,0 +1,83 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+
+public class ActionPrice : MonoBehaviour {
+	public GameObject panel;
+	public UnityEngine.UI.Text timeShop;
+	public UnityEngine.UI.Text timeStartPanel;
+	DateTime endTime;
+	int act;
+	// Use this for initialization
+	void Start () {
+
+
+
+
+		if (PlayerSave.GetInt("ActionStart")== 0) { PlayerSave.SetInt("ActionTime", System.DateTime.Now.DayOfYear, true);
+			PlayerSave.SetInt("ActionStart",1,true);
+			PlayerSave.SetInt ("DateActionDay", 1, true);
+		}
+		if (System.DateTime.Now.DayOfYear >= PlayerSave.GetInt("ActionTime")+7+ PlayerSave.GetInt("DateDiscount") && PlayerSave.GetInt("ShopPanel2") == 0)
+		{
+			panel.SetActive(true);
+			Menu.instance.panelStart.SetActive(false);
+			PlayerSave.SetInt("ShopPanel2",1,true);
+			PlayerSave.SetInt ("DateActionDay", System.DateTime.Now.Day+1, true);
+			print ("action");
+		}
+		int actionDay = PlayerSave.GetInt ("DateActionDay");
+		if (actionDay > DateTime.DaysInMonth(System.DateTime.Now.Year, System.DateTime.Now.Month)) {
+			endTime = System.DateTime.Today.AddDays(1);
+		} else {
+			endTime = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, actionDay,0,0,0);
+		}
+		var span = endTime.Subtract(System.DateTime.Now);
+		string x =  string.Format("{0}", span.Hours);
+
+		if (PlayerSave.GetInt ("DateActionDay") <= System.DateTime.Now.Day) { 
+			PlayerSave.SetInt("ShopPanel2",0,true);
+			PlayerSave.SetInt("ActionStart",0,true);
+			PlayerSave.SetInt("DateDiscount",PlayerSave.GetInt("DateDiscount")+7,true);
+			print ("end action");
+		}
+		if (PlayerSave.GetInt ("ShopPanel2") == 1) {
+			PurhaceGold.instance.panelActionTime.SetActive (true);
+		} else {
+			PurhaceGold.instance.panelActionTime.SetActive (false);
+		}
+
+
+
+
+		act = PlayerSave.GetInt ("ShopPanel2");
+	}
+	public void Ok()
+	{
+		panel.SetActive(false);
+		PurhaceGold.instance.OpenShop ();
+
+	}
+
+	public void No()
+	{
+		panel.SetActive(false);
+		Menu.instance.panelStart.SetActive (true);
+	}
+	void Update()
+	{
+		if (act  == 1) {
+			var span = endTime.Subtract (System.DateTime.Now);
+			string ss = string.Format ("{0}h {1}m", span.Hours, span.Minutes);
+			if (PurhaceGold.instance.panelShop.activeSelf) {
+				timeShop.text = ss;
+			}
+			timeStartPanel.text = ss;
+			if (span.Hours < 0) {
+				PlayerSave.SetInt ("ShopPanel2", 0, true);
+				PlayerSave.SetInt ("ActionStart", 0, true);
+				PlayerSave.SetInt ("DateDiscount", PlayerSave.GetInt ("DateDiscount") + 7, true);
+			}
+		}
+	}
+}
