@@ -35,7 +35,7 @@ public class ActionPrice : MonoBehaviour {
 		var span = endTime.Subtract(System.DateTime.Now);
 		string x =  string.Format("{0}", span.Hours);
 
-		if (PlayerSave.GetInt ("DateActionDay") <= System.DateTime.Now.Day) { 
+		if (PlayerSave.GetInt ("ShopPanel2") == 1 && PlayerSave.GetInt ("DateActionDay") <= System.DateTime.Now.Day) { 
 			PlayerSave.SetInt("ShopPanel2",0,true);
 			PlayerSave.SetInt("ActionStart",0,true);
 			PlayerSave.SetInt("DateDiscount",PlayerSave.GetInt("DateDiscount")+7,true);

@@ -202,7 +202,7 @@ public class Car : MonoBehaviour
 
         Debug.DrawLine(transform.position, path.target[currentPathObj].position, Color.blue);
 
-        if (sPoint.magnitude <= distanceFromPath && path.target.Length > 1)
+        if (sPoint.magnitude <= distanceFromPath && currentPathObj < path.target.Length - 1)
         {
             currentPathObj++;
         }
@@ -267,6 +267,7 @@ public class Car : MonoBehaviour
 
         if (col.gameObject.CompareTag("TriggerVisible"))
         {
+            if (visible) Score.instance.AddScore(score);
             visible = false;
         }
     }

@@ -78,7 +78,7 @@ public class PurhaceGold : MonoBehaviour {
 
     public static void PurhaceSucces()
     {
-        if (PlayerSave.GetInt("ShopPanel") == 1)
+        if (PlayerSave.GetInt("ShopPanel2") == 1)
         {
             PlayerSave.SetInt("Gold", PlayerSave.GetInt("Gold") + gold + ((gold * 20) / 100), true);
             print("action gold " + (gold + ((gold * 20) / 100)));
