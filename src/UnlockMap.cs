@@ -9,9 +9,9 @@ public class UnlockMap : MonoBehaviour
     {
         string[] nameMap = GetComponent<ScoreMap>().nameMap;
 
-        for (int i = 1; i < lockMap.Length; i++)
+        for (int i = 0; i < lockMap.Length; i++)
         {
-            lockMap[i].SetActive(PlayerSave.GetInt(nameMap[i - 1]) < scoreUnlock[i]);
+            lockMap[i].SetActive(i > 0 && PlayerSave.GetInt(nameMap[i - 1]) < scoreUnlock[i]);
         }
     }
 }
