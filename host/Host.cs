@@ -24,7 +24,7 @@ public static class Host
         "panelSetting buttonLogIn",
         "panelShop timeShop action1 action2 action3",
         "panel timeStartPanel",
-        "panelLeaderbord place1 place2 place3 place4 place5",
+        "panelLeaderbord place1 place2 place3",
         "panelPause", "panelLoading", "panelError", "panelNewRecord", "panelTutorial", "panelCredits", "panelRestore", "timerStartContinue",
     };
 
@@ -58,7 +58,7 @@ public static class Host
             foreach (var name in names.Skip(1))
                 Child(panel, name);
         }
-        var content = Child(GameObject.scene.First(g => g.name == "scroll"), "content");
+        var content = Child(Find("scroll"), "content");
         for (int i = 1; i <= maps; i++)
         {
             var button = Child(content, "buttonMap" + i, new Vector3(400 * (i - 1), 0, 0));
@@ -110,11 +110,11 @@ public static class Host
         Get<Score>().nameMapGame = keys[map - 1];
         (Get<ScoreMap>().nameMap, Get<ScoreMap>().scoreMap) = (keys, Named("bestMap").Select(Add<Text>).ToArray());
         (Get<UnlockMap>().lockMap, Get<UnlockMap>().scoreUnlock) = (Named("lockMap"), new[] { 0, 10, 20 });
-        Add<HorizontalScrollSnap>(Named("scroll", 0)[0]).buttons = Named("buttonMap").Select(g => g.transform).ToArray();
+        Add<HorizontalScrollSnap>(Find("scroll")).buttons = Named("buttonMap").Select(g => g.transform).ToArray();
         Get<PurhaceGold>().action = Named("action");
         Get<UseSound>().crash = Enumerable.Range(0, 3).Select(i => Child(Get<UseSound>().gameObject, "crash").AddComponent<AudioSource>()).ToArray();
         (Get<Leaderbord>().places, Get<Leaderbord>().server) = (Named("place").Select(Add<Text>).ToArray(), server);
-        var timer = Named("timerStartContinue", 0)[0];
+        var timer = Find("timerStartContinue");
         timer.AddComponent<AnimTimer>();
         timer.AddComponent<Animation>().events = new() { (0, "PlayTimer"), (1, "PlayTimer"), (2, "PlayTimer"), (3, "TimerEnd") };
 
@@ -137,9 +137,8 @@ public static class Host
     static T Add<T>(GameObject g) where T : Component => g.GetComponent<T>() ?? g.AddComponent<T>();
     static IEnumerable<GameObject> Tree(GameObject g) => g.transform.Cast<Transform>().SelectMany(t => Tree(t.gameObject)).Prepend(g);
 
-    // The objects named prefix1, prefix2, … (or prefix alone, for count 0).
-    static GameObject[] Named(string prefix, int count = maps) =>
-        (count == 0 ? new[] { prefix } : Enumerable.Range(1, count).Select(i => prefix + i)).Select(n => GameObject.scene.First(g => g.name == n)).ToArray();
+    static GameObject Find(string name) => GameObject.scene.First(g => g.name == name);
+    static GameObject[] Named(string prefix) => Enumerable.Range(1, maps).Select(i => Find(prefix + i)).ToArray();
 
     static void Trigger(string tag, Vector3 position, float radius)
     {
