@@ -205,7 +205,6 @@ public static class Engine
     {
         foreach (var g in GameObject.scene.Where(g => !g.transform.root.gameObject.keep).ToList())
             Object.Destroy(g);
-        Time.timeScale = 1;
         build(sceneName);
     }
 

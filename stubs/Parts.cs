@@ -20,7 +20,6 @@ public struct Vector3
     public static Vector3 operator -(Vector3 a, Vector3 b) => V(a.n - b.n);
     public static Vector3 operator *(Vector3 a, float f) => V(a.n * f);
     public static Vector3 operator *(float f, Vector3 a) => V(a.n * f);
-    public override string ToString() => $"({x:0.0}, {y:0.0}, {z:0.0})";
 }
 
 public struct Quaternion
