@@ -48,14 +48,14 @@ public class Object
 
     static object Remap(object v, Dictionary<object, object> map)
     {
-        if (v is Array a && a.GetType().GetElementType().IsClass)
+        if (v is Array a)
         {
             var b = (Array)a.Clone();
             for (int i = 0; i < b.Length; i++)
                 b.SetValue(Remap(b.GetValue(i), map), i);
             return b;
         }
-        return v is Array x ? x.Clone() : v != null && map.TryGetValue(v, out var m) ? m : v;
+        return v != null && map.TryGetValue(v, out var m) ? m : v;
     }
 
     public static void Destroy(Object o)
@@ -279,8 +279,16 @@ public static class Engine
         }
         foreach (var r in routines.ToList())
         {
-            if (r.b.destroyed || !r.b.gameObject.activeInHierarchy || !(r.e.Current is YieldInstruction y && y.keepWaiting) && !r.e.MoveNext())
+            try
+            {
+                if (r.b.destroyed || !r.b.gameObject.activeInHierarchy || !(r.e.Current is YieldInstruction y && y.keepWaiting) && !r.e.MoveNext())
+                    routines.Remove(r);
+            }
+            catch (Exception e)
+            {
                 routines.Remove(r);
+                Console.WriteLine(e);
+            }
         }
         Each("LateUpdate");
         Each("OnDrawGizmos");
