@@ -259,7 +259,7 @@ public static class Engine
         load = null;
         if (next != null)
             Load(next);
-        GameObject.scene.ToList().ForEach(Wake);
+        GameObject.scene.Where(g => g.transform.parent == null).ToList().ForEach(Wake);
         foreach (var b in All<MonoBehaviour>().Where(b => b.enabled && !b.started).ToList())
         {
             b.started = true;
