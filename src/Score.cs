@@ -53,7 +53,7 @@ public class Score : MonoBehaviour
         coins = 0;
 
         UI.instance.gold.text = PlayerSave.GetInt("Gold").ToString();
-        UI.instance.goldGame.text = PlayerSave.GetInt("Gold").ToString();
+        CoinsUpdate();
     }
 
     public void CoinsUpdate()
