@@ -10,32 +10,29 @@ public class ActionPrice : MonoBehaviour {
 	int act;
 	// Use this for initialization
 	void Start () {
+		int today = System.DateTime.Today.Subtract(DateTime.MinValue).Days;
 
 
 
 
-		if (PlayerSave.GetInt("ActionStart")== 0) { PlayerSave.SetInt("ActionTime", System.DateTime.Now.DayOfYear, true);
+		if (PlayerSave.GetInt("ActionStart")== 0) { PlayerSave.SetInt("ActionTime", today, true);
 			PlayerSave.SetInt("ActionStart",1,true);
 			PlayerSave.SetInt ("DateActionDay", 1, true);
 		}
-		if (System.DateTime.Now.DayOfYear >= PlayerSave.GetInt("ActionTime")+7+ PlayerSave.GetInt("DateDiscount") && PlayerSave.GetInt("ShopPanel2") == 0)
+		if (today >= PlayerSave.GetInt("ActionTime")+7+ PlayerSave.GetInt("DateDiscount") && PlayerSave.GetInt("ShopPanel2") == 0)
 		{
 			panel.SetActive(true);
 			Menu.instance.panelStart.SetActive(false);
 			PlayerSave.SetInt("ShopPanel2",1,true);
-			PlayerSave.SetInt ("DateActionDay", System.DateTime.Now.Day+1, true);
+			PlayerSave.SetInt ("DateActionDay", today+1, true);
 			print ("action");
 		}
 		int actionDay = PlayerSave.GetInt ("DateActionDay");
-		if (actionDay > DateTime.DaysInMonth(System.DateTime.Now.Year, System.DateTime.Now.Month)) {
-			endTime = System.DateTime.Today.AddDays(1);
-		} else {
-			endTime = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, actionDay,0,0,0);
-		}
+		endTime = DateTime.MinValue.AddDays(actionDay);
 		var span = endTime.Subtract(System.DateTime.Now);
 		string x =  string.Format("{0}", span.Hours);
 
-		if (PlayerSave.GetInt ("ShopPanel2") == 1 && PlayerSave.GetInt ("DateActionDay") <= System.DateTime.Now.Day) { 
+		if (PlayerSave.GetInt ("ShopPanel2") == 1 && PlayerSave.GetInt ("DateActionDay") <= today) { 
 			PlayerSave.SetInt("ShopPanel2",0,true);
 			PlayerSave.SetInt("ActionStart",0,true);
 			PlayerSave.SetInt("DateDiscount",PlayerSave.GetInt("DateDiscount")+7,true);
@@ -77,6 +74,7 @@ public class ActionPrice : MonoBehaviour {
 				PlayerSave.SetInt ("ShopPanel2", 0, true);
 				PlayerSave.SetInt ("ActionStart", 0, true);
 				PlayerSave.SetInt ("DateDiscount", PlayerSave.GetInt ("DateDiscount") + 7, true);
+				act = 0;
 			}
 		}
 	}

@@ -292,7 +292,7 @@ public class Menu : MonoBehaviour
         {
             if (PlayerSave.GetInt("Rate") == 0)
             {
-                if (DateTime.Now.DayOfYear >= PlayerSave.GetInt("ActionTime") + 3)
+                if (DateTime.Today.Subtract(DateTime.MinValue).Days >= PlayerSave.GetInt("ActionTime") + 3)
                 {
                     Vector3 _position = new Vector3(394.5f, 222f, 0f);
                     Quaternion rotation = new Quaternion(0f, 0f, 0f, 0f);

@@ -29,6 +29,7 @@ public class GameTests : IDisposable
         Host.Start();
     }
 
+    static int Today => DateTime.Today.Subtract(DateTime.MinValue).Days;
     static GameObject Find(string name) => GameObject.scene.First(g => g.name == name);
     static bool Shown(string name) => Find(name).activeInHierarchy;
     static string Text(string name) => Find(name).GetComponent<Text>().text;
@@ -245,7 +246,7 @@ public class GameTests : IDisposable
         Drive(0, 45);
         Score.instance.AddScore(7);
         Crash();
-        PlayerPrefs.SetInt("ActionTime", DateTime.Now.DayOfYear - 3);
+        PlayerPrefs.SetInt("ActionTime", Today - 3);
         Host.Do("Menu.GoMenu");
         Assert.Empty(GameObject.FindGameObjectsWithTag("Player"));
         Assert.Contains("Advertisement video", output.ToString());
@@ -285,10 +286,10 @@ public class GameTests : IDisposable
     [Fact]
     public void SaleShowsSevenDaysAfterTheFirstStartAndOkOpensTheShop()
     {
-        PlayerPrefs.SetInt("ActionTime", DateTime.Now.DayOfYear - 6);
+        PlayerPrefs.SetInt("ActionTime", Today - 6);
         Restart();
         Assert.False(Shown("panel"));
-        PlayerPrefs.SetInt("ActionTime", DateTime.Now.DayOfYear - 7);
+        PlayerPrefs.SetInt("ActionTime", Today - 7);
         Restart();
         Assert.True(Shown("panel"));
         Assert.False(Shown("panelStart"));
@@ -296,6 +297,15 @@ public class GameTests : IDisposable
         Host.Do("ActionPrice.Ok");
         Assert.True(Shown("panelShop"));
         Assert.True(Shown("action1"));
+        // The countdown passing its end while the scene runs ends the sale once; a sale whose end day has come ends at the start.
+        typeof(ActionPrice).GetField("endTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Engine.All<ActionPrice>().First(), DateTime.Now.AddHours(-2));
+        Host.Wait(1);
+        Assert.Equal(7, PlayerPrefs.GetInt("DateDiscount"));
+        PlayerPrefs.SetInt("ShopPanel2", 1);
+        PlayerPrefs.SetInt("DateActionDay", Today);
+        Restart();
+        Assert.False(Shown("panelActionTime"));
+        Assert.Equal(14, PlayerPrefs.GetInt("DateDiscount"));
     }
 
     [Fact]
