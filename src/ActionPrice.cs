@@ -4,13 +4,13 @@ using System;
 
 public class ActionPrice : MonoBehaviour {
 	public GameObject panel;
-	public UnityEngine.UI.Text timeShop;
-	public UnityEngine.UI.Text timeStartPanel;
+	public Text timeShop;
+	public Text timeStartPanel;
 	DateTime endTime;
 	int act;
 	// Use this for initialization
 	void Start () {
-		int today = System.DateTime.Today.Subtract(DateTime.MinValue).Days;
+		int today = DateTime.Today.Subtract(DateTime.MinValue).Days;
 
 
 
@@ -29,8 +29,6 @@ public class ActionPrice : MonoBehaviour {
 		}
 		int actionDay = PlayerSave.GetInt ("DateActionDay");
 		endTime = DateTime.MinValue.AddDays(actionDay);
-		var span = endTime.Subtract(System.DateTime.Now);
-		string x =  string.Format("{0}", span.Hours);
 
 		if (PlayerSave.GetInt ("ShopPanel2") == 1 && PlayerSave.GetInt ("DateActionDay") <= today) { 
 			PlayerSave.SetInt("ShopPanel2",0,true);
@@ -64,7 +62,7 @@ public class ActionPrice : MonoBehaviour {
 	void Update()
 	{
 		if (act  == 1) {
-			var span = endTime.Subtract (System.DateTime.Now);
+			var span = endTime.Subtract (DateTime.Now);
 			string ss = string.Format ("{0}h {1}m", span.Hours, span.Minutes);
 			if (PurhaceGold.instance.panelShop.activeSelf) {
 				timeShop.text = ss;
