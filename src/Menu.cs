@@ -67,7 +67,6 @@ public class Menu : MonoBehaviour
         {
             Application.targetFrameRate = 300;
         }
-        instance = this;
         _blur = Camera.main.GetComponent<Blur>();
     }
 	
@@ -77,7 +76,7 @@ public class Menu : MonoBehaviour
         {
             Vector3 _position = new Vector3(394.5f, 222f, 0f);
             Quaternion rotation = new Quaternion(0f, 0f, 0f, 0f);
-            GameObject Current = Instantiate(Resources.Load("CanvasAds"), _position, rotation) as GameObject;
+            Instantiate(Resources.Load("CanvasAds"), _position, rotation);
             view = false;
         }
 
@@ -296,7 +295,7 @@ public class Menu : MonoBehaviour
                 {
                     Vector3 _position = new Vector3(394.5f, 222f, 0f);
                     Quaternion rotation = new Quaternion(0f, 0f, 0f, 0f);
-                    GameObject Current = Instantiate(Resources.Load("CanvasRate"), _position, rotation) as GameObject;
+                    Instantiate(Resources.Load("CanvasRate"), _position, rotation);
 
                     Score.instance.setRate = false;
                 }
