@@ -39,7 +39,7 @@ public class Menu : MonoBehaviour
 
 
     private int currentGame;
-    private int bufferInt;
+    private int lastGoldContinue;
 
     public static bool loadScene;
 
@@ -196,7 +196,7 @@ public class Menu : MonoBehaviour
         if (car)
         {
             Invoke("GameOver", 4f);
-            StartCoroutine(Bluer());
+            StartCoroutine(TriggerCrashOn());
             car = false;
         }
     }
@@ -244,7 +244,7 @@ public class Menu : MonoBehaviour
         }
     }
 
-    IEnumerator Bluer()
+    IEnumerator TriggerCrashOn()
     {
 
         yield return new WaitForSeconds(1f);
@@ -483,10 +483,10 @@ public class Menu : MonoBehaviour
         }
         else if(currentGame >= 2)
         {
-            gold = 2 * bufferInt;
+            gold = 2 * lastGoldContinue;
         }
 
-        bufferInt = gold;
+        lastGoldContinue = gold;
 
         return gold;
     }
