@@ -75,7 +75,7 @@ public class Car : MonoBehaviour
     void Update()
     {
 
-        MOveCar();
+        MoveCar();
     }
 
     void LateUpdate()
@@ -83,7 +83,7 @@ public class Car : MonoBehaviour
 
     }
 
-    void MOveCar()
+    void MoveCar()
     {
 
         Move();
@@ -182,8 +182,8 @@ public class Car : MonoBehaviour
 
     public void Accel()
     {
-        WheelColliders[0].motorTorque = (powerEngine) * (1f);
-        WheelColliders[1].motorTorque = (powerEngine) * (1f);
+        WheelColliders[0].motorTorque = powerEngine;
+        WheelColliders[1].motorTorque = powerEngine;
         
         foreach (WheelCollider wh in WheelColliders)
         {
