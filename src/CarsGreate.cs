@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class CarsGreate : MonoBehaviour {
 
-    private int x, i;
+    private int i;
 
     public float[] carPrefabs;
 
@@ -73,7 +73,7 @@ public class CarsGreate : MonoBehaviour {
         for (int i = 0; i < 50; i++)
         {
             var Prefab = Choose(carPrefabs);
-            var newCar = Instantiate(cars[(int)Prefab],
+            var newCar = Instantiate(cars[Prefab],
                                      Points.instance.startPoint[this.i].transform.position,
                                      Points.instance.startPoint[this.i].transform.rotation) as GameObject;
             
@@ -154,7 +154,7 @@ public class CarsGreate : MonoBehaviour {
         return c;
     }
 
-    private float Choose(float[] probs)
+    private int Choose(float[] probs)
     {
         float total = 0;
 
@@ -182,8 +182,6 @@ public class CarsGreate : MonoBehaviour {
 
     void RandomCar1()
     {
-        x = this.i;
-
         this.i = Random.Range(0, pointLenght);
 
         if (array(ran, this.i) == true)
