@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class CarsGreate : MonoBehaviour {
 
-    private int i;
+    private int point;
 
     public float[] carPrefabs;
 
@@ -74,11 +74,11 @@ public class CarsGreate : MonoBehaviour {
         {
             var Prefab = Choose(carPrefabs);
             var newCar = Instantiate(cars[Prefab],
-                                     Points.instance.startPoint[this.i].transform.position,
-                                     Points.instance.startPoint[this.i].transform.rotation) as GameObject;
+                                     Points.instance.startPoint[point].transform.position,
+                                     Points.instance.startPoint[point].transform.rotation) as GameObject;
             
             Car car = newCar.GetComponent<Car>();
-            car.endPoint = Points.instance.endPoint[this.i].transform;
+            car.endPoint = Points.instance.endPoint[point].transform;
             car.limitSpeed[0] = limitSpeed[0];
             car.limitSpeed[1] = limitSpeed[1];
             if (isLight)
@@ -139,12 +139,12 @@ public class CarsGreate : MonoBehaviour {
         carPool.RemoveAt(ranz);
     }
 
-    bool array(List<int> ar, int zz)
+    bool NotIn(List<int> list, int value)
     {
         bool c = false;
-        foreach (int A in ar)
+        foreach (int A in list)
         {
-            if (zz != A)
+            if (value != A)
             {
                 c = true;
             }
@@ -180,60 +180,60 @@ public class CarsGreate : MonoBehaviour {
         return probs.Length - 1;
     }
 
-    void RandomCar1()
+    void RandomCar()
     {
-        this.i = Random.Range(0, pointLenght);
+        point = Random.Range(0, pointLenght);
 
-        if (array(ran, this.i) == true)
+        if (NotIn(ran, point) == true)
         {
-            CarGr(this.i);
+            CarGr(point);
         }
         else
         {
-            this.i = Random.Range(0, pointLenght);
+            point = Random.Range(0, pointLenght);
 
-            if (array(ran, this.i) == true)
+            if (NotIn(ran, point) == true)
             {
-                CarGr(this.i);
+                CarGr(point);
             }
             else
             {
-                this.i = Random.Range(0, pointLenght);
+                point = Random.Range(0, pointLenght);
 
-                if (array(ran, this.i) == true)
+                if (NotIn(ran, point) == true)
                 {
-                    CarGr(this.i);
+                    CarGr(point);
                 }
                 else
                 {
-                    this.i = Random.Range(0, pointLenght);
+                    point = Random.Range(0, pointLenght);
 
-                    if (array(ran, this.i) == true)
+                    if (NotIn(ran, point) == true)
                     {
-                        CarGr(this.i);
+                        CarGr(point);
                     }
                     else
                     {
-                        this.i = Random.Range(0, pointLenght);
+                        point = Random.Range(0, pointLenght);
 
-                        if (array(ran, this.i) == true)
+                        if (NotIn(ran, point) == true)
                         {
-                            CarGr(this.i);
+                            CarGr(point);
                         }
                         else
                         {
-                            this.i = Random.Range(0, pointLenght);
+                            point = Random.Range(0, pointLenght);
 
-                            if (array(ran, this.i) == true)
+                            if (NotIn(ran, point) == true)
                             {
-                                CarGr(this.i);
+                                CarGr(point);
                             }
                             else
                             {
-                                this.i = Random.Range(0, pointLenght);
+                                point = Random.Range(0, pointLenght);
 
                                 {
-                                    CarGr(this.i);
+                                    CarGr(point);
                                     print("end random");
                                 }
                             }
@@ -254,12 +254,12 @@ public class CarsGreate : MonoBehaviour {
 
         if (ran.Count <= lengt)
         {
-            ran.Add(this.i);
+            ran.Add(point);
         }
         else
         {
             ran.RemoveAt(0);
-            ran.Add(this.i);
+            ran.Add(point);
         }
     }
 
@@ -286,7 +286,7 @@ public class CarsGreate : MonoBehaviour {
             timeLast -= Time.deltaTime;
             if (timeLast < 0f)
             {
-                RandomCar1();
+                RandomCar();
                 carDestroyGreate = true;
                 timeLast = startLvl;
             }
