@@ -67,8 +67,8 @@ public class Purhaser : MonoBehaviour, IStoreListener
         return PurchaseProcessingResult.Complete;
     }
 
-    public void OnPurchaseFailed(Product i, PurchaseFailureReason p)
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
     {
-        print("purchase failed " + i.definition.id + " " + p);
+        print("purchase failed " + product.definition.id + " " + reason);
     }
 }
